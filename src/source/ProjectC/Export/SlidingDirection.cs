@@ -1,0 +1,8 @@
+namespace LanreVik
+{
+    public enum SlidingDirection
+    {
+        Horizontal,
+        Vertical
+    }
+}
