@@ -56,7 +56,7 @@ namespace LanreVik
                 throw new NullReferenceException("Template parts not available!");
             }
 
-            OnPanoramaSourceChanged();
+            OnPanoramaSourcePropertyChanged(this, new DependencyPropertyChangedEventArgs(PanoramaSourceProperty, null, PanoramaSource));
 
             var Binding = new Binding("Value");
             Binding.Source = this;
@@ -88,6 +88,9 @@ namespace LanreVik
             var pc = (SlidingPanoramaControl)d;
             if (e.NewValue is BitmapSource && ((BitmapSource)e.NewValue).IsDownloading)
             {
+                // subscribe once, also when Loaded runs this again
+                ((BitmapSource)e.NewValue).DownloadCompleted -= pc.OnPanoramaDownloadCompleted;
+                ((BitmapSource)e.NewValue).DownloadCompleted += pc.OnPanoramaDownloadCompleted;
                 if (pc._LoadingIndicator != null)
                 {
                     pc._LoadingIndicator.Visibility = Visibility.Visible;
@@ -102,6 +105,16 @@ namespace LanreVik
 
                 pc.OnPanoramaSourceChanged();
             }
+        }
+
+        private void OnPanoramaDownloadCompleted(object sender, EventArgs e)
+        {
+            if (_LoadingIndicator != null)
+            {
+                _LoadingIndicator.Visibility = Visibility.Hidden;
+            }
+
+            OnPanoramaSourceChanged();
         }
 
         private void OnPanoramaSourceChanged()
