@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace LanreVik.Example
+{
+    public partial class App : Application
+    {
+    }
+}
