@@ -16,8 +16,8 @@ namespace LanreVik
             }
 
             var Result = new RenderTargetBitmap(
-                            (Int32)Math.Ceiling(width),
-                            (Int32)Math.Ceiling(height),
+                            (Int32)Math.Ceiling(width * DeviceHelper.PixelsPerInch(Orientation.Horizontal) / 96.0),
+                            (Int32)Math.Ceiling(height * DeviceHelper.PixelsPerInch(Orientation.Vertical) / 96.0),
                             DeviceHelper.PixelsPerInch(Orientation.Horizontal),
                             DeviceHelper.PixelsPerInch(Orientation.Vertical),
                             PixelFormats.Pbgra32);
