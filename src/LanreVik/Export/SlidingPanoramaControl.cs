@@ -124,7 +124,7 @@ namespace LanreVik
                 _SlidingPanorama.ImageSource = PanoramaSource;
                 if (PanoramaSource == null)
                 {
-                    SlidingUnits.SetPixelBounds(0, 200);
+                    SlidingUnits.SetPixelBounds(0, SlidingUnits.PixelMax);
                 }
                 else
                 {

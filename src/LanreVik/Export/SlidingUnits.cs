@@ -43,7 +43,7 @@ namespace LanreVik
     {
         // extensible array but at the first position a unit with index zero must have!
         private SlidingUnit[] _Units = new[]{
-            new SlidingUnit("Pixel",   "pix", "p",   0, 200,           0, 1, SlidingUnitType.Pixel),
+            new SlidingUnit("Pixel",   "pix", "p",   0, PixelMax,      0, 1, SlidingUnitType.Pixel),
             new SlidingUnit("Degree",  "deg", "°",   0, 360,           0, 1, SlidingUnitType.Degree),
             new SlidingUnit("Radian",  "rad", "r",   0, 2.0 * Math.PI, 0, 3, SlidingUnitType.Radian),
             new SlidingUnit("Cycle",   "cyc", "c",   0, 1,             0, 3, SlidingUnitType.Cycle),
